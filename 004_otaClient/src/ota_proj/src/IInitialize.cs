@@ -1,0 +1,7 @@
+namespace Galvitor.Tool.Ota
+{
+    interface IInitialize
+    {
+        void Init();
+    }
+}

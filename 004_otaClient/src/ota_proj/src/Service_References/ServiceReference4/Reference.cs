@@ -1,0 +1,12 @@
+namespace Galvitor.Tool.Ota.ServiceReference4 {
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ServiceReference4.IRequestManager")]
+    public interface IRequestManager {
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRequestManager/Request", ReplyAction="http://tempuri.org/IRequestManager/RequestResponse")]
+        string Request(string json);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IRequestManager/Request", ReplyAction="http://tempuri.org/IRequestManager/RequestResponse")]
+        System.Threading.Tasks.Task<string> RequestAsync(string json);
+    }
+}

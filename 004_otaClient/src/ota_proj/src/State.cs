@@ -1,0 +1,11 @@
+namespace Galvitor.Tool.Ota
+{
+    public enum State
+    {
+        none,
+        downSuccess,
+        downFail,
+        upgradeSuccess,
+        upgradeFail
+    }
+}
