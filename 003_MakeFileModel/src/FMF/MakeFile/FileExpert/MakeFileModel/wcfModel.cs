@@ -1,7 +1,5 @@
 using Galvitor.Utils;
-using Galvitor.Utils.Graph;
 using MakeFileModel.ServiceReference1;
-using MakeHistroy;
 using System;
 using System.IO.Compression;
 using System.Management;
