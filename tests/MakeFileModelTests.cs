@@ -85,6 +85,7 @@ namespace Galvitor.Tests
         [Fact]
         public void NoServerAnswering()
         {
+            Local.RegisterWcfContracts();
             var errors = new List<string>();
             TSingBaseEntity<MakeOfflineFile>.Instance.ErrorMsgEvent = errors.Add;
             Assert.False(new wcfModel().SendIndentify("engineer"));

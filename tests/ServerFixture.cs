@@ -24,6 +24,7 @@ namespace Galvitor.Tests
 
         public ServerFixture()
         {
+            Local.RegisterWcfContracts();
             File.Delete(Path.Combine(Dir, "records.log"));
             process = Local.Start("mono", "\"" + Path.Combine(Dir, "OtaServer.exe") + "\"", true);
             Local.WaitPort(Port);

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Linq;
 using Galvitor.Net.Web;
-using Galvitor.DM.AgentService;
-using Galvitor.Utils.String;
 #endregion
 
 namespace Galvitor.Tool.Ota

@@ -4,7 +4,6 @@ using Galvitor.Auth;
 using Galvitor.Auth.Operation;
 using Galvitor.IO;
 using Galvitor.Net.Web;
-using Galvitor.Tool.Measure;
 using Galvitor.Tool.Ota.ServiceReference2;
 using Galvitor.Utils;
 using System;

@@ -2,7 +2,6 @@ using Galvitor.Acs.Core.Model;
 using Galvitor.Tool;
 using Galvitor.Tool.Ota.ServiceReference5;
 using Galvitor.Utils;
-using Gateway;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using EndPoint = Gateway.EndPoint;
 
 namespace Galvitor.Tool.Ota
 {
@@ -370,7 +368,7 @@ namespace Galvitor.Tool.Ota
                 }
 
 
-                Auth.Operation.StaticOperationLog(c);
+                Operation.StaticOperationLog(c);
             }));
         }
         string sssssssss;

@@ -1,7 +1,7 @@
 using Galvitor.Net.Web;
 using System.Collections.Generic;
 
-namespace Galvitor.Tool.Ota.Model
+namespace Galvitor.Acs.Core.Model
 {
     public class UpgraderFile
     {
@@ -11,6 +11,7 @@ namespace Galvitor.Tool.Ota.Model
         public string fileName { get; set; }
         public string parentModule { get; set; }
         public string module { get; set; }
+        public string moduleEN { get; set; }
         public string time { get; set; }
         public string size { get; set; }
         public string version { get; set; }
@@ -19,7 +20,10 @@ namespace Galvitor.Tool.Ota.Model
         public int tag { get; set; }
         public int state { get; set; }
         public WebFile upgradeFile { get; set; } = new WebFile { protocol = "ftp" };
-        public static UpgraderFile Parse(dynamic o)
+        /// <summary>
+        /// module "中文#English": module 取第一部分, moduleEN 与 parentModule 取语言对应的部分
+        /// </summary>
+        public static UpgraderFile Parse(dynamic o, string lang)
         {
             UpgraderFile f = new UpgraderFile();
             f.id = o.id;
@@ -27,8 +31,9 @@ namespace Galvitor.Tool.Ota.Model
             f.DeviceName = o.DeviceName;
             f.fileName = o.fileName;
             f.description = o.description;
-            f.parentModule = o.parentModule;
-            f.module = o.module;
+            f.parentModule = LangPart(o.parentModule, lang);
+            f.module = ((string)o.module).Split('#')[0];
+            f.moduleEN = LangPart(o.module, lang);
             f.time = o.time;
             f.size = o.size.ToString();
             f.version = o.version;
@@ -39,12 +44,18 @@ namespace Galvitor.Tool.Ota.Model
             
             return f;
         }
-        public static List<UpgraderFile> GetList(dynamic lst)
+        private static string LangPart(string module, string lang)
+        {
+            string[] parts = module.Split('#');
+            return lang == "en-GB" && parts.Length > 1 ? parts[1] : parts[0];
+        }
+
+        public static List<UpgraderFile> GetList(dynamic lst, string lang)
         {
             List<UpgraderFile> list = new List<UpgraderFile>();
             foreach (dynamic o in lst)
             {
-                list.Add(Parse(o));
+                list.Add(Parse(o, lang));
             }
             return list;
         }

@@ -312,7 +312,7 @@ namespace Galvitor.Tool.Ota
                             var uu=upgradeServer.Getsanma11(p.upgradeFile.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
                             string url = uu;
                             WebClient wc = new WebClient();
-                            var downpath = Galvitor.TmpPath.CombinePath(ConstrName2,filename);
+                            var downpath = TmpPath.CombinePath(ConstrName2,filename);
                             wc.DownloadFile(url, downpath);
                             writeInfo("Download=>" + p.fileName);
                         });
@@ -331,7 +331,7 @@ namespace Galvitor.Tool.Ota
                         dev d = this.GetDev(this.otaServer.PDeviceOptions.DeviceName);
                         TSingBaseEntity<MakeOfflineFile>.Instance.IntialConfig(d.p, d.d, sss, Galvitor.AppPath.CombinePath(packpath, "encrypt.di"));
                         System.IO.Compression.ZipFile.CreateFromDirectory(packpath, zip);
-                        Class1.EncryptFile(zip);
+                        FileCrypto.EncryptFile(zip);
                         this.packing(fbd.SelectedPath);
                     });
                 }

@@ -1,0 +1,22 @@
+using System;
+using System.Windows;
+using Galvitor.Acs.Core.Regions;
+
+namespace Galvitor.Tool.Ota
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            var window = new Window
+            {
+                Title = Properties.Resources.String16,
+                Width = 1200,
+                Height = 800,
+                Content = new UclOta1 { OtaServer = new OtaServer(new DefaultDeviceOptions()) }
+            };
+            new Application().Run(window);
+        }
+    }
+}
