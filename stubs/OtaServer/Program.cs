@@ -1,6 +1,7 @@
 // Stand-in for the maker's OTA server, which can't be had here: a console program hosting the WCF
-// RequestManager service on basicHttpBinding at the 127.0.0.1 address of its configuration. It answers from
-// its own data file (data.json beside it), each answer computed from the request and the data.
+// RequestManager and SessionManager services on basicHttpBinding at the 127.0.0.1 address of its configuration,
+// and the HTTP downloads of the files in the folder files/ beside it. It answers from its own data file
+// (data.json beside it), each answer computed from the request and the data.
 using System;
 using System.Configuration;
 using System.ServiceModel;
@@ -24,7 +25,9 @@ namespace OtaServer
             using (var host = new ServiceHost(service, baseAddress))
             {
                 host.AddServiceEndpoint(typeof(IRequestManager), new BasicHttpBinding(), "RequestManager");
+                host.AddServiceEndpoint(typeof(ISessionManager), new BasicHttpBinding(), "SessionManager");
                 host.Open();
+                Downloads.Start(Service.DownloadAddress);
                 Console.WriteLine("OtaServer listening on " + baseAddress + " (Ctrl+C stops it)");
                 Thread.Sleep(Timeout.Infinite);
             }

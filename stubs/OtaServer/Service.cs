@@ -34,6 +34,11 @@ namespace OtaServer
                 case "test.GetStm32BoardInfo": result = GetStm32BoardInfo(p); break;
                 case "test.GetSnCodeByMcuid": result = new JObject { ["result"] = data["sn"][(string)p["mcuid"]] ?? "" }; break;
                 case "test.GetProductAndMacType": result = new JObject { ["result"] = "OK", ["sets"] = data["productTypes"] }; break;
+                case "system.qry.deviceInfo": result = data.Root["devices"]; break;
+                case "auth.operationLog":
+                    data.Record("operation " + p["user"] + " " + p["log"]);
+                    result = new JObject { ["result"] = "OK" };
+                    break;
                 default: return new JObject { ["id"] = request["id"], ["code"] = 404, ["data"] = null }.ToString();
             }
             return new JObject { ["id"] = request["id"], ["code"] = 200, ["data"] = result }.ToString();
