@@ -1,5 +1,7 @@
 using System.Configuration;
 using System.Globalization;
+using System.IO;
+using System.IO.Compression;
 using Galvitor.Auth;
 using Galvitor.Tool.Ota.ServiceReference5;
 
@@ -25,9 +27,31 @@ namespace Galvitor.Tool.Ota
 
         public static RequestManagerClient RequestManagerClient { get; set; } = new RequestManagerClient();
 
-        public static bool Is0ffline { get; set; }
+        /// <summary>
+        /// 离线: 程序旁有离线包 pack.pdb
+        /// </summary>
+        public static bool Is0ffline { get; set; } = File.Exists(AppPath.CombinePath("pack.pdb"));
 
-        public static string offlinePackpath { get; set; }
+        public static string offlinePackpath { get; set; } = Is0ffline ? OpenPack(AppPath.CombinePath("pack.pdb")) : null;
+
+        /// <summary>
+        /// 解密 (副本) 并解压离线包, 返回解压目录
+        /// </summary>
+        public static string OpenPack(string pdb)
+        {
+            string dir = TmpPath.CreatePath("offline");
+            string copy = Path.Combine(dir, "pack.pdb");
+            File.Copy(pdb, copy, true);
+            FileCrypto.DecryptFile(copy);
+            string path = Path.Combine(dir, "pack");
+            if (Directory.Exists(path))
+            {
+                Directory.Delete(path, true);
+            }
+            ZipFile.ExtractToDirectory(copy + "p", path);
+            File.Delete(copy + "p");
+            return path;
+        }
 
         public static bool isBusy { get; set; }
     }
