@@ -10,7 +10,7 @@ namespace Galvitor.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        public const int Port = 18750;
+        public const int Port = 18750, DownloadPort = 18751;
         private readonly Process process;
 
         public static string Dir
@@ -28,6 +28,7 @@ namespace Galvitor.Tests
             File.Delete(Path.Combine(Dir, "records.log"));
             process = Local.Start("mono", "\"" + Path.Combine(Dir, "OtaServer.exe") + "\"", true);
             Local.WaitPort(Port);
+            Local.WaitPort(DownloadPort);
         }
 
         public string Records => File.Exists(Path.Combine(Dir, "records.log")) ? File.ReadAllText(Path.Combine(Dir, "records.log")) : "";
