@@ -9,14 +9,9 @@ namespace Galvitor.Tool.Ota
         [STAThread]
         static void Main()
         {
-            var window = new Window
-            {
-                Title = Properties.Resources.String16,
-                Width = 1200,
-                Height = 800,
-                Content = new UclOta1 { OtaServer = new OtaServer(new DefaultDeviceOptions()) }
-            };
-            new Application().Run(window);
+            // UclOta1 sets the resources' language first
+            var ota = new UclOta1 { OtaServer = new OtaServer(new DefaultDeviceOptions()) };
+            new Application().Run(new Window { Title = Properties.Resources.String16, Width = 1200, Height = 800, Content = ota });
         }
     }
 }
