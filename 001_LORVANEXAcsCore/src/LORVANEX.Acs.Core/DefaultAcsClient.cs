@@ -20,7 +20,7 @@ namespace Galvitor.Acs.Core
             this.port = port;
         }
 
-        public string ClientId { get; set; } = "acs" + Guid.NewGuid().ToString("N").Substring(0, 16);
+        private readonly string clientId = "acs" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
         public async Task PublishAsync(string topic, string payload)
         {
@@ -32,7 +32,7 @@ namespace Galvitor.Acs.Core
                 var connect = new MemoryStream();
                 WriteString(connect, "MQTT");
                 connect.Write(new byte[] { 4, 2, 0, 60 }, 0, 4);
-                WriteString(connect, ClientId);
+                WriteString(connect, clientId);
                 await WritePacketAsync(stream, 0x10, connect.ToArray());
                 var connack = new byte[4];
                 for (var read = 0; read < 4;)

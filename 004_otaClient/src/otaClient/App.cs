@@ -28,11 +28,13 @@ namespace Galvitor.Tool.Ota
         public static RequestManagerClient RequestManagerClient { get; set; } = new RequestManagerClient();
 
         /// <summary>
-        /// 离线: 程序旁有离线包 pack.pdb
+        /// 程序旁的离线包
         /// </summary>
-        public static bool Is0ffline { get; set; } = File.Exists(AppPath.CombinePath("pack.pdb"));
+        private static readonly string offlinePack = AppPath.CombinePath("pack.pdb");
 
-        public static string offlinePackpath { get; set; } = Is0ffline ? OpenPack(AppPath.CombinePath("pack.pdb")) : null;
+        public static bool Is0ffline { get; set; } = File.Exists(offlinePack);
+
+        public static string offlinePackpath { get; set; } = Is0ffline ? OpenPack(offlinePack) : null;
 
         /// <summary>
         /// 解密 (副本) 并解压离线包, 返回解压目录

@@ -56,11 +56,6 @@ namespace Galvitor.Utils
             return true;
         }
 
-        public override System.Collections.Generic.IEnumerable<string> GetDynamicMemberNames()
-        {
-            return token is JObject o ? o.Properties().Select(p => p.Name) : Enumerable.Empty<string>();
-        }
-
         public IEnumerator GetEnumerator()
         {
             return token.Children().Select(Wrap).GetEnumerator();

@@ -11,13 +11,12 @@ namespace Galvitor.Acs.Core.Profile
 
         public Endpoint GetEndpoint(string name)
         {
-            return new Endpoint { Name = name, ServerUri = ConfigurationManager.AppSettings["Endpoint." + name] };
+            return new Endpoint { ServerUri = ConfigurationManager.AppSettings["Endpoint." + name] };
         }
     }
 
     public class Endpoint
     {
-        public string Name { get; set; }
         public string ServerUri { get; set; }
     }
 }
