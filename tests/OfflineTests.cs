@@ -80,9 +80,13 @@ namespace Galvitor.Tests
             Assert.True(File.Exists(Path.Combine(pst.tmpPath, "encrypt.di")));
 
             List<UpgraderFile> fileList = DynamicJson.Parse(File.ReadAllText(TmpPath.CombinePath(App.offlinePackpath, "UpgraderFile.txt")));
-            pst.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
-            var seen = steps.Until(d => d.modulef == "all" || d.step < 0);
-            Assert.Equal(new[] { "主控板_1.1.bin", "电源板_1.1.bin", "all" }, seen.Where(d => d.step == 105).Select(d => d.modulef));
+            // a second upgrade in the same connection copies the same files again
+            for (int i = 0; i < 2; i++)
+            {
+                pst.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
+                var seen = steps.Until(d => d.modulef == "all" || d.step < 0);
+                Assert.Equal(new[] { "主控板_1.1.bin", "电源板_1.1.bin", "all" }, seen.Where(d => d.step == 105).Select(d => d.modulef));
+            }
         }
 
         public void Dispose()

@@ -61,7 +61,7 @@ namespace Galvitor.Tool.Ota
                 encryptM = TmpPath.CombinePath(App.offlinePackpath, "md5_V4.dll");
                 encryptM1 = TmpPath.CombinePath(tmpPath, "md5_V4.dll");
                 string file1 = TmpPath.CombinePath(tmpPath, fname);
-                File.Copy(file, file1);
+                File.Copy(file, file1, true);
                 downFile = new WebDownLoadFile(file1);
 
             }
@@ -74,11 +74,11 @@ namespace Galvitor.Tool.Ota
                 //解压文件
                 if (File.Exists(encrypt))
                 {
-                    File.Copy(encrypt, encrypt1);
+                    File.Copy(encrypt, encrypt1, true);
                 }
                 if (File.Exists(encryptM))
                 {
-                    File.Copy(encryptM, encryptM1);
+                    File.Copy(encryptM, encryptM1, true);
                 }
                 PublishToIot("dll", 102);
                 request.@params.value[0].state = State.downSuccess.ToString();
@@ -330,7 +330,7 @@ namespace Galvitor.Tool.Ota
                         string file = TmpPath.CombinePath(
                            App.offlinePackpath, "UpgraderFile", fname);
                         string file1 = TmpPath.CombinePath(tmpPath, fname);
-                        File.Copy(file, file1);
+                        File.Copy(file, file1, true);
                         ff = new WebDownLoadFile(file1);
                     }
                     else

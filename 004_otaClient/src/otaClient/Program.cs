@@ -11,7 +11,9 @@ namespace Galvitor.Tool.Ota
         {
             // UclOta1 sets the resources' language first
             var ota = new UclOta1 { OtaServer = new OtaServer(new DefaultDeviceOptions()) };
-            new Application().Run(new Window { Title = Properties.Resources.String16, Width = 1200, Height = 800, Content = ota });
+            var window = new Window { Title = Properties.Resources.String16, Width = 1200, Height = 800, Content = ota };
+            window.Closed += (s, e) => ota.disconn();
+            new Application().Run(window);
         }
     }
 }
