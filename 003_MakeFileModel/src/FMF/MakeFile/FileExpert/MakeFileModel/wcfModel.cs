@@ -20,14 +20,14 @@ namespace MakeFileModel
             try
             {
                 string systemname = string.Empty;
-                ManagementClass mygetClass = new ManagementClass("Win32_ComputerSystem");
-                ManagementObjectCollection instances = mygetClass.GetInstances();
-                foreach (ManagementObject mg in instances)
+                using (ManagementClass mygetClass = new ManagementClass("Win32_ComputerSystem"))
+                using (ManagementObjectCollection instances = mygetClass.GetInstances())
                 {
-                    systemname = (mg["userName"]).ToString();
+                    foreach (ManagementObject mg in instances)
+                    {
+                        systemname = (mg["userName"]).ToString();
+                    }
                 }
-                instances = null;
-                mygetClass = null;
                 return systemname;
             }
             catch
