@@ -70,7 +70,15 @@ namespace libfuze_clr
         }
         public bool Connect(string strParameter)
         {
-            return libfuze.fz_Connect(true, Marshal.StringToHGlobalAnsi(strParameter));
+            IntPtr lpszParameter = Marshal.StringToHGlobalAnsi(strParameter);
+            try
+            {
+                return libfuze.fz_Connect(true, lpszParameter);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(lpszParameter);
+            }
         }
         public bool IsConnected()
         {
@@ -78,14 +86,29 @@ namespace libfuze_clr
         }
         public bool EncryptFile(string strExistingFileName)
         {
-            return libfuze.fz_EncryptFile(
-                Marshal.StringToHGlobalAnsi(strExistingFileName));
+            IntPtr lpszFileName = Marshal.StringToHGlobalAnsi(strExistingFileName);
+            try
+            {
+                return libfuze.fz_EncryptFile(lpszFileName);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(lpszFileName);
+            }
         }
         public bool EncryptStreamToFile(Byte[] lpInputBuffer, string strSaveFileName)
         {
-            return libfuze.fz_EncryptStreamToFile(lpInputBuffer,
-                (UInt32)lpInputBuffer.Length,
-                Marshal.StringToHGlobalAnsi(strSaveFileName));
+            IntPtr lpszTargetFileName = Marshal.StringToHGlobalAnsi(strSaveFileName);
+            try
+            {
+                return libfuze.fz_EncryptStreamToFile(lpInputBuffer,
+                    (UInt32)lpInputBuffer.Length,
+                    lpszTargetFileName);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(lpszTargetFileName);
+            }
         }
         public void Clear()
         {
@@ -119,7 +142,15 @@ namespace libfuze_clr
         }
         public bool Connect(string strParameter)
         {
-            return libfuze.fz_Connect(false, Marshal.StringToHGlobalAnsi(strParameter));
+            IntPtr lpszParameter = Marshal.StringToHGlobalAnsi(strParameter);
+            try
+            {
+                return libfuze.fz_Connect(false, lpszParameter);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(lpszParameter);
+            }
         }
         public bool IsConnected()
         {
@@ -128,31 +159,46 @@ namespace libfuze_clr
 
         public bool DecryptFile(string strExistingFileName)
         {
-            return libfuze.fz_DecryptFile(Marshal.StringToHGlobalAnsi(strExistingFileName));
+            IntPtr lpszFileName = Marshal.StringToHGlobalAnsi(strExistingFileName);
+            try
+            {
+                return libfuze.fz_DecryptFile(lpszFileName);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(lpszFileName);
+            }
         }
         public bool DecryptFileToStream(string strExistingFileName, ref Byte[] lpOutputBuffer)
         {
             bool bResult = false;
             IntPtr lpszSourceFileName = Marshal.StringToHGlobalAnsi(strExistingFileName);
-            UInt32 readBytes = 0;
-            libfuze.fz_DecryptFileToStream(lpszSourceFileName, null, 0, ref readBytes);
-            if (readBytes > 0)
+            try
             {
-                lpOutputBuffer = new Byte[readBytes];
-                bResult = libfuze.fz_DecryptFileToStream(lpszSourceFileName,
-                    lpOutputBuffer, (UInt32)lpOutputBuffer.Length, ref readBytes);
-                if (bResult)
+                UInt32 readBytes = 0;
+                libfuze.fz_DecryptFileToStream(lpszSourceFileName, null, 0, ref readBytes);
+                if (readBytes > 0)
                 {
-                    return true;
+                    lpOutputBuffer = new Byte[readBytes];
+                    bResult = libfuze.fz_DecryptFileToStream(lpszSourceFileName,
+                        lpOutputBuffer, (UInt32)lpOutputBuffer.Length, ref readBytes);
+                    if (bResult)
+                    {
+                        return true;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                 }
                 else
                 {
                     return false;
                 }
             }
-            else
+            finally
             {
-                return false;
+                Marshal.FreeHGlobal(lpszSourceFileName);
             }
         }
         public void Clear()
