@@ -60,6 +60,11 @@ namespace Galvitor.Tests
             Assert.True(File.Exists(pdb));
             foreach (var name in new[] { "Upgrader.txt", "UpgraderFile.txt", "id.txt", "encrypt.di", "Upgrader/StandInUpgrader.zip", "UpgraderFile/main_1.1.zip" })
                 Assert.Equal(File.ReadAllBytes(Path.Combine(pack, name)), File.ReadAllBytes(Path.Combine(opened, name)));
+
+            // the keyed overloads report a missing source or a wrong key
+            Assert.False(FileCrypto.EncryptFile(zip, zip + "k", "k1"));
+            Assert.True(FileCrypto.EncryptFile(pdb, zip + "k", "k1"));
+            Assert.False(FileCrypto.DecryptFile(zip + "k", zip, "k2"));
         }
 
         [Fact] // job 18
@@ -87,6 +92,18 @@ namespace Galvitor.Tests
                 var seen = steps.Until(d => d.modulef == "all" || d.step < 0);
                 Assert.Equal(new[] { "主控板_1.1.bin", "电源板_1.1.bin", "all" }, seen.Where(d => d.step == 105).Select(d => d.modulef));
             }
+
+            // a corrupt archive in the package fails its module only
+            File.WriteAllText(Path.Combine(App.offlinePackpath, "UpgraderFile", "power_1.1.zip"), "not a zip");
+            pst.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
+            var corrupt = steps.Until(d => d.modulef == "all");
+            Assert.Equal(new[] { "电源板" }, corrupt.Where(d => d.step == -6).Select(d => d.module));
+            Assert.Equal(new[] { "主控板_1.1.bin", "all" }, corrupt.Where(d => d.step == 105).Select(d => d.modulef));
+
+            // a package without its upgrader fails the download
+            File.Delete(Path.Combine(App.offlinePackpath, "Upgrader", "StandInUpgrader.zip"));
+            pst.PassRequest(EngineTests.Dll(upgraderList[0]));
+            Assert.Equal(-2, steps.Until(d => d.step < 0).Last().step);
         }
 
         public void Dispose()

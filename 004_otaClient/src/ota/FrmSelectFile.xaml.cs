@@ -19,6 +19,7 @@ namespace Galvitor.Tool.Ota {
             InitializeComponent();
             files = ffiles;
             this.device = device;
+            Closed += (s, e) => client.Close();
             c1.Visibility = App.Permission.rname == "9" || App.Permission.rname == "8" ? Visibility.Visible : Visibility.Hidden;
             c2.Visibility = App.Permission.rname == "8"? Visibility.Visible : Visibility.Hidden;
             c2.IsChecked = App.Permission.rname == "8";

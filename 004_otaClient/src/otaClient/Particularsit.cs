@@ -52,18 +52,24 @@ namespace Galvitor.Tool.Ota
             string encryptM1 = "";
             if (App.Is0ffline)
             {
-                var fname = Path.GetFileName(request.@params.value[0].file.fileName);
-                string file = TmpPath.CombinePath(
-                    App.offlinePackpath, "Upgrader", fname);
+                try
+                {
+                    var fname = Path.GetFileName(request.@params.value[0].file.fileName);
+                    string file = TmpPath.CombinePath(
+                        App.offlinePackpath, "Upgrader", fname);
 
-                encrypt = TmpPath.CombinePath(App.offlinePackpath, "encrypt.di");
-                encrypt1 = TmpPath.CombinePath(tmpPath, "encrypt.di");
-                encryptM = TmpPath.CombinePath(App.offlinePackpath, "md5_V4.dll");
-                encryptM1 = TmpPath.CombinePath(tmpPath, "md5_V4.dll");
-                string file1 = TmpPath.CombinePath(tmpPath, fname);
-                File.Copy(file, file1, true);
-                downFile = new WebDownLoadFile(file1);
-
+                    encrypt = TmpPath.CombinePath(App.offlinePackpath, "encrypt.di");
+                    encrypt1 = TmpPath.CombinePath(tmpPath, "encrypt.di");
+                    encryptM = TmpPath.CombinePath(App.offlinePackpath, "md5_V4.dll");
+                    encryptM1 = TmpPath.CombinePath(tmpPath, "md5_V4.dll");
+                    string file1 = TmpPath.CombinePath(tmpPath, fname);
+                    File.Copy(file, file1, true);
+                    downFile = new WebDownLoadFile(file1);
+                }
+                catch (Exception ex)
+                {
+                    Galvitor.Tool.Ota.Logger.WriteException("uperror", ex);
+                }
             }
             else
             {
@@ -157,9 +163,16 @@ namespace Galvitor.Tool.Ota
             Process[] ps = Process.GetProcesses();//得到所有打开的进程 
             foreach (Process temp in ps)
             {
-                if ("BootUpgradeTool,Debug,upgrade,BootUpgradeTool_fus560".Contains(temp.ProcessName))
+                if ("BootUpgradeTool,Debug,upgrade,BootUpgradeTool_fus560".Split(',').Contains(temp.ProcessName))
                 {
-                    temp.Kill();
+                    try
+                    {
+                        temp.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        Galvitor.Tool.Ota.Logger.WriteException("uperror", "Kill()=>" + ex);
+                    }
                 }
 
 
@@ -209,9 +222,9 @@ namespace Galvitor.Tool.Ota
                 }
                 p = 0;
             }
-            catch
+            catch (Exception ex)
             {
-
+                Galvitor.Tool.Ota.Logger.WriteException("uperror", "init()=>" + ex);
             }
 
 
@@ -339,6 +352,7 @@ namespace Galvitor.Tool.Ota
                         SessionManagerClient sessionManagerClient = new SessionManagerClient();
                         DefaultProfile profile = new DefaultProfile();
                         var ddddd = sessionManagerClient.Getsanma11(p.file.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
+                        sessionManagerClient.Close();
                         var ss = profile.GetEndpoint(profile.DefaultEndpoint).ServerUri == "203.0.113.10" ? ddddd.Replace("172.17.2.17", profile.GetEndpoint(profile.DefaultEndpoint).ServerUri) : ddddd;
                         string file1 = TmpPath.CombinePath(tmpPath, fname);
                         using (var client = new WebClient())
@@ -348,7 +362,8 @@ namespace Galvitor.Tool.Ota
                         ff = new WebDownLoadFile(file1);
                     }
 
-                    ff.UnZipToDirectory("upgrade");
+                    if (!ff.UnZipToDirectory("upgrade"))
+                        throw new InvalidDataException(p.file.fileName);
                     PublishToIot(p.module, 106);
                     p.state = State.downSuccess.ToString();
                 }

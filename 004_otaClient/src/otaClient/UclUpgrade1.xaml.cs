@@ -107,6 +107,7 @@ namespace Galvitor.Tool.Ota
                 ServiceReference2.SessionManagerClient sessionManager = new ServiceReference2.SessionManagerClient();
 
                 this.listUpgrader = Upgrader.GetList(Utils.DynamicJson.Parse(sessionManager.QryUpgrader(otaServer.PDeviceOptions.ProductKey, otaServer.PDeviceOptions.DeviceName)), App.Language);
+                sessionManager.Close();
 
                 this.cbbModule.ItemsSource = listUpgrader;
 
@@ -337,9 +338,9 @@ namespace Galvitor.Tool.Ota
                         break;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Logger.WriteException("uperror", ex);
             }
         }
 
@@ -485,6 +486,7 @@ namespace Galvitor.Tool.Ota
             startinfo.RedirectStandardOutput = true;
             proc.StartInfo = startinfo;
             proc.Start();
+            proc.BeginOutputReadLine();
         }
 
 
@@ -621,7 +623,7 @@ namespace Galvitor.Tool.Ota
 
                     string[] ss = ((Upgrader)cbbModule.SelectedValue).@params.Split(':');
                     tbip.Text = ss.Count() >= 1 ? ss[0] : "";
-                    tbport.Text = ((Upgrader)cbbModule.SelectedValue).@params.Replace(tbip.Text + ":", "");
+                    tbport.Text = ss.Count() >= 2 ? ((Upgrader)cbbModule.SelectedValue).@params.Replace(tbip.Text + ":", "") : "";
                 }
 
                 btnConn.IsEnabled = true;
@@ -713,9 +715,11 @@ namespace Galvitor.Tool.Ota
                 Cursor = Cursors.Wait;
                 await Task.Run(() => this.pst.PassRequest(new DeviceUpgraderRequest { @params = new DeviceUpgraderRequest.Params { identifier = "pack", value = value.ToArray() } }));
             }
-            catch
+            catch (Exception ex)
             {
-
+                setInfo(1, ex.Message);
+                this.btnUpd.IsEnabled = true;
+                App.isBusy = false;
             }
             finally
             {

@@ -38,7 +38,7 @@ namespace Galvitor.Tool.Ota
         {
             get
             {
-                return tvP.IsEnabled;
+                return !tvP.IsEnabled;
             }
             set
             {

@@ -34,6 +34,7 @@ namespace Galvitor.Tool.Ota
             }
             var serverClient = new SessionManagerClient();
             dynamic o = DynamicJson.Parse(serverClient.QryUpgraderFiles1(device.ProductKey, device.DeviceName, s));
+            serverClient.Close();
             upgraderFileLst = UpgraderFile.GetList(o, App.Language);
         }
         
@@ -132,6 +133,7 @@ namespace Galvitor.Tool.Ota
                         {
                             var serverClient = new SessionManagerClient();
                             var sList = serverClient.GetVersionList1(device.ProductKey, device.DeviceName, device.ClientId).ServiceResult;
+                            serverClient.Close();
                             if (sList.Count() > 0)
                             {
 
@@ -196,6 +198,7 @@ namespace Galvitor.Tool.Ota
                 {
                     var serverClient = new SessionManagerClient();
                     var sanma = serverClient.Getsanma(device.ProductKey, device.DeviceName, method);
+                    serverClient.Close();
                     var accessUpgraderFileLst = upgraderFileLst.FindAll(pp => sanma.Contains(pp.versionCtrl));
                     versionLst = string.Join("", accessUpgraderFileLst.Select(p => p.versionCtrl).ToList().Distinct().ToList()).Split(';').ToList().Distinct().ToList();
                     versionLst = versionLst.FindAll(p => p != "");
@@ -205,7 +208,7 @@ namespace Galvitor.Tool.Ota
             }
             catch(Exception e)
             {
-
+                Logger.WriteException("uperror", e);
             }
 
             return versionLst;

@@ -55,12 +55,14 @@ namespace Galvitor.Net.Web
         {
             try
             {
-                var target = Path.Combine(Path.GetDirectoryName(FileOrDirName), dir ?? Path.GetFileNameWithoutExtension(FileOrDirName));
+                var target = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(FileOrDirName), dir ?? Path.GetFileNameWithoutExtension(FileOrDirName)));
                 using (var zip = ZipFile.OpenRead(FileOrDirName))
                 {
                     foreach (var entry in zip.Entries)
                     {
-                        var path = Path.Combine(target, entry.FullName);
+                        var path = Path.GetFullPath(Path.Combine(target, entry.FullName));
+                        if (!path.StartsWith(target + Path.DirectorySeparatorChar))
+                            throw new IOException(entry.FullName);
                         Directory.CreateDirectory(Path.GetDirectoryName(path));
                         if (entry.Name != "")
                             entry.ExtractToFile(path, true);

@@ -30,19 +30,23 @@ namespace Galvitor.Tool.Ota {
             }
         }
 
-        public static void EncryptFile(string filePath, string savePath, string keyString) {
+        public static bool EncryptFile(string filePath, string savePath, string keyString) {
             try {
                 DESCryptoServiceProvider des = GetDesCryptoServiceProvider(keyString);
                 CryptoFileContent(filePath, savePath, des.CreateEncryptor());
+                return true;
             } catch {
+                return false;
             }
         }
 
-        public static void DecryptFile(string filePath, string savePath, string keyString) {
+        public static bool DecryptFile(string filePath, string savePath, string keyString) {
             try {
                 DESCryptoServiceProvider des = GetDesCryptoServiceProvider(keyString);
                 CryptoFileContent(filePath, savePath, des.CreateDecryptor());
+                return true;
             } catch {
+                return false;
             }
         }
 

@@ -310,19 +310,23 @@ namespace Galvitor.Tool.Ota
 
                             var profile = new Galvitor.Acs.Core.Profile.DefaultProfile();
                             var uu=upgradeServer.Getsanma11(p.upgradeFile.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
+                            upgradeServer.Close();
                             string url = uu;
-                            WebClient wc = new WebClient();
-                            var downpath = TmpPath.CombinePath(ConstrName2,filename);
-                            wc.DownloadFile(url, downpath);
+                            using (WebClient wc = new WebClient())
+                            {
+                                var downpath = TmpPath.CombinePath(ConstrName2,filename);
+                                wc.DownloadFile(url, downpath);
+                            }
                             writeInfo("Download=>" + p.fileName);
                         });
-                        var aa = listUpgrader.Select(p => p.module).ToList().Except(listUpgraderFile1.Select(u => u.parentModule).ToList()).ToList();
-                        aa.ForEach(p => listUpgrader.Remove(listUpgrader.Find(u => u.module == p)));
-                        string upgrader = Galvitor.Utils.DynamicJson.Serialize(listUpgrader);
+                        var upgraders = new List<Upgrader>(listUpgrader);
+                        var aa = upgraders.Select(p => p.module).ToList().Except(listUpgraderFile1.Select(u => u.parentModule).ToList()).ToList();
+                        aa.ForEach(p => upgraders.Remove(upgraders.Find(u => u.module == p)));
+                        string upgrader = Galvitor.Utils.DynamicJson.Serialize(upgraders);
                         File.WriteAllText(Galvitor.AppPath.CombinePath(packpath, "Upgrader.txt"), upgrader);
-                        for (i = 0; i < listUpgrader.Count; i++)
+                        for (i = 0; i < upgraders.Count; i++)
                         {
-                            if (listUpgrader[i].upgradeFile.Download(ConstrName) == null)
+                            if (upgraders[i].upgradeFile.Download(ConstrName) == null)
                             {
                                 writeInfo(Properties.Resources.String86 + "DLL download errors! ");
                                 return;
@@ -338,10 +342,10 @@ namespace Galvitor.Tool.Ota
                 catch (Exception ex)
                 {
                     writeInfo(Properties.Resources.String86 + ex.Message);
-                    dd.IsEnabled = true;
                 }
                 finally
                 {
+                    dd.IsEnabled = true;
                     System.IO.Directory.Delete(packpath, true);
                    
                     this.Cursor = System.Windows.Input.Cursors.Arrow;
@@ -383,6 +387,7 @@ namespace Galvitor.Tool.Ota
                     });
                     h = h + string.Format(Properties.Resources.String100, p,z.Count());
                 });
+                sessionClient.Close();
                 System.Windows.MessageBox.Show(h + "\r\n" + dddd2.Text);
              
             }
