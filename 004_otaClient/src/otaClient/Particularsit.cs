@@ -52,17 +52,17 @@ namespace Galvitor.Tool.Ota
             string encryptM1 = "";
             if (App.Is0ffline)
             {
+                var fname = Path.GetFileName(request.@params.value[0].file.fileName);
+                string file = TmpPath.CombinePath(
+                    App.offlinePackpath, "Upgrader", fname);
+
+                encrypt = TmpPath.CombinePath(App.offlinePackpath, "encrypt.di");
+                encrypt1 = TmpPath.CombinePath(tmpPath, "encrypt.di");
+                encryptM = TmpPath.CombinePath(App.offlinePackpath, "md5_V4.dll");
+                encryptM1 = TmpPath.CombinePath(tmpPath, "md5_V4.dll");
+                string file1 = TmpPath.CombinePath(tmpPath, fname);
                 try
                 {
-                    var fname = Path.GetFileName(request.@params.value[0].file.fileName);
-                    string file = TmpPath.CombinePath(
-                        App.offlinePackpath, "Upgrader", fname);
-
-                    encrypt = TmpPath.CombinePath(App.offlinePackpath, "encrypt.di");
-                    encrypt1 = TmpPath.CombinePath(tmpPath, "encrypt.di");
-                    encryptM = TmpPath.CombinePath(App.offlinePackpath, "md5_V4.dll");
-                    encryptM1 = TmpPath.CombinePath(tmpPath, "md5_V4.dll");
-                    string file1 = TmpPath.CombinePath(tmpPath, fname);
                     File.Copy(file, file1, true);
                     downFile = new WebDownLoadFile(file1);
                 }
@@ -70,6 +70,7 @@ namespace Galvitor.Tool.Ota
                 {
                     Galvitor.Tool.Ota.Logger.WriteException("uperror", ex);
                 }
+
             }
             else
             {
