@@ -31,7 +31,7 @@ namespace Galvitor.Tests
         [Fact] // job 8
         public void McuidBoundThenRefusedToAnotherMachine()
         {
-            var c = (_struct.c<string, string, byte[]>)new wcfModel().CheckMcuid("MCU-0100", "LA60-0100", true);
+            dynamic c = new wcfModel().CheckMcuid("MCU-0100", "LA60-0100", true);
             Assert.Equal("AA", c.result);
             Assert.Equal("LA60-0100", c.text);
             Assert.Equal(16, c.md5Codes.Length);
@@ -89,7 +89,7 @@ namespace Galvitor.Tests
             var errors = new List<string>();
             TSingBaseEntity<MakeOfflineFile>.Instance.ErrorMsgEvent = errors.Add;
             Assert.False(new wcfModel().SendIndentify("engineer"));
-            Assert.Equal("Error", ((_struct.d<string>)new wcfModel().CheckMcuid("MCU-0001", "LA60-0001", false)).result);
+            Assert.Equal("Error", ((dynamic)new wcfModel().CheckMcuid("MCU-0001", "LA60-0001", false)).result);
             Assert.Equal(2, errors.Count);
         }
     }

@@ -6,7 +6,6 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Security.Cryptography;
-using static MakeFileModel._struct;
 
 namespace MakeFileModel
 {
@@ -50,7 +49,7 @@ namespace MakeFileModel
                 byte[] plainText = EncryAndDecrypt.Instance.EncryptText(psmsg, tdes.Key, tdes.IV);
                 _base remotemethod = new _base();
                 remotemethod.method = "test.RoleCheck";
-                remotemethod.@params = new a<byte[], byte[], byte[]> (plainText, tdes.Key, tdes.IV);
+                remotemethod.@params = new { message = plainText, key = tdes.Key, iv = tdes.IV };
                 string jstr = remotemethod.ToString();
                 ////认证过程
                 dynamic t = DynamicJson.Parse(client.Request(jstr));
@@ -91,7 +90,7 @@ namespace MakeFileModel
 
                 _base remotemethod = new _base();
                 remotemethod.method = "test.McuIDCheck";
-                remotemethod.@params = new b<byte[], byte[],bool,byte[], byte[]>(plainText, KeyAndIv, ifbind, tdes.Key, tdes.IV);
+                remotemethod.@params = new { mcuid = plainText, machineid = KeyAndIv, ifbind, key = tdes.Key, iv = tdes.IV };
                 string jstr = remotemethod.ToString();
                 ////认证过程
                 dynamic t = DynamicJson.Parse(client.Request(jstr));
@@ -104,7 +103,7 @@ namespace MakeFileModel
                     byte[] md5Codes = t.data.md5Codes;
                     string tstr1 = EncryAndDecrypt.Instance.DecryptText(encrypt, key, iv);
                     string[] tstr = tstr1.Split('\0');
-                    return new c<string, string, byte[]> (checkkey, tstr[0], md5Codes);
+                    return new { result = checkkey, text = tstr[0], md5Codes };
                 }
 
                 return t.data;
@@ -112,7 +111,7 @@ namespace MakeFileModel
             catch (Exception ex)
             {
                 TSingBaseEntity<MakeOfflineFile>.Instance.ErrorMsgEvent("mcuid密文回传异常或者远程断开连接！" + ex.Message);
-                return new d<string>("Error");
+                return new { result = "Error" };
             }
 
         }
@@ -133,7 +132,7 @@ namespace MakeFileModel
 
                 _base remotemethod = new _base();
                 remotemethod.method = "test.UpGradeHistroy";
-                remotemethod.@params = new e<byte[], byte[], byte[], byte[], byte[], byte[], byte[]>(tMcuid, tmachineID, tUnitname, tFileName, tsystemname, tdes.Key, tdes.IV);
+                remotemethod.@params = new { mcuid = tMcuid, machineid = tmachineID, unitName = tUnitname, fileName = tFileName, systemName = tsystemname, key = tdes.Key, iv = tdes.IV };
                 string jstr = remotemethod.ToString();
                 ////认证过程 
 
@@ -159,7 +158,7 @@ namespace MakeFileModel
         {
             _base remotemethod = new _base();
             remotemethod.method = "test.ModifyStm32BoardInfo";
-            remotemethod.@params = new f<string,string,string,string,string,string,string,string> (productType, machineType, machineID, boardType, mcuid, unitName, canid, fileName);
+            remotemethod.@params = new { productType, machineType, machineID, boardType, mcuid, unitName, canid, fileName };
             string jstr = remotemethod.ToString();
             TSingBaseEntity<MakeOfflineFile>.Instance.operateEvent?.Invoke(jstr);
             dynamic t = DynamicJson.Parse(client.Request(jstr));
@@ -170,7 +169,7 @@ namespace MakeFileModel
         {
             _base remotemethod = new _base();
             remotemethod.method = "test.GetStm32BoardInfo";
-            remotemethod.@params = new g<string,string,string> ( productType,  machineType,machineID);
+            remotemethod.@params = new { productType, machineType, machineID };
             string jstr = remotemethod.ToString();
             TSingBaseEntity<MakeOfflineFile>.Instance.operateEvent.Invoke(jstr);
             //认证过程 
@@ -184,7 +183,7 @@ namespace MakeFileModel
         {
             _base remotemethod = new _base();
             remotemethod.method = "test.GetSnCodeByMcuid";
-            remotemethod.@params = new h<string>(Mcuid);
+            remotemethod.@params = new { mcuid = Mcuid };
             string jstr = remotemethod.ToString();
             //认证过程 
             dynamic t = DynamicJson.Parse(client.Request(jstr));

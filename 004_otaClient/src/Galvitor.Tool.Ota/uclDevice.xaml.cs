@@ -73,7 +73,7 @@ namespace Galvitor.Tool.Ota
             }
             else
             {
-                l<string, string> cmd = new l<string, string>($"{Utils.Generate.NumID()}", "system.qry.deviceInfo");
+                var cmd = new { id = $"{Utils.Generate.NumID()}", method = "system.qry.deviceInfo" };
                 var jsIO = Utils.DynamicJson.Parse(client.Request(Utils.DynamicJson.Serialize(cmd)));
                 string filter = "";
                 switch (App.Permission.rname)

@@ -1,21 +1,6 @@
 namespace Galvitor.Tool.Ota
 {
     /// <summary>
-    /// 请求: {id, method}
-    /// </summary>
-    public class l<TId, TMethod>
-    {
-        public l(TId id, TMethod method)
-        {
-            this.id = id;
-            this.method = method;
-        }
-
-        public TId id { get; }
-        public TMethod method { get; }
-    }
-
-    /// <summary>
     /// 请求: {id, method, params}
     /// </summary>
     public class Model_action
