@@ -29,14 +29,14 @@ namespace Galvitor.Tests
             App.Is0ffline = false;
         }
 
-        /// <summary>the steps that Particularsit publishes, in order</summary>
+        /// <summary>the steps that UpgradeEngine publishes, in order</summary>
         internal class Steps
         {
             private readonly BlockingCollection<DeviceUpgraderResponse.Data> queue = new BlockingCollection<DeviceUpgraderResponse.Data>();
 
-            public Steps(Particularsit pst)
+            public Steps(UpgradeEngine engine)
             {
-                pst.PublishResponse += r => queue.Add(r.data);
+                engine.PublishResponse += r => queue.Add(r.data);
             }
 
             public List<DeviceUpgraderResponse.Data> Until(Func<DeviceUpgraderResponse.Data, bool> last)
@@ -85,17 +85,17 @@ namespace Galvitor.Tests
         }
 
         /// <summary>Init, then "dll" for the upgrader: returns the engine once step 104 is reached</summary>
-        private static Particularsit Connected(out Steps steps, out List<DeviceUpgraderResponse.Data> seen, out string clientId)
+        private static UpgradeEngine Connected(out Steps steps, out List<DeviceUpgraderResponse.Data> seen, out string clientId)
         {
-            var pst = new Particularsit();
-            steps = new Steps(pst);
+            var engine = new UpgradeEngine();
+            steps = new Steps(engine);
             string id = null;
-            pst.EngineeringAssociation += c => id = c;
-            pst.Init();
-            pst.PassRequest(Dll(Upgraders()[0]));
+            engine.ClientIdReceived += c => id = c;
+            engine.Init();
+            engine.PassRequest(Dll(Upgraders()[0]));
             seen = steps.Until(d => d.step == 104 || d.step < 0);
             clientId = id;
-            return pst;
+            return engine;
         }
 
         [Fact] // job 14
@@ -106,30 +106,30 @@ namespace Galvitor.Tests
             Assert.Equal("LA60-0001", clientId);
             Assert.Equal("1.0", seen.Single(d => d.step == 107).version["主控板_main"]);
 
-            var pst = new Particularsit();
-            var steps = new Steps(pst);
-            pst.Init();
-            pst.PassRequest(Dll(Upgraders().Single(u => u.module == "备用")));
+            var engine = new UpgradeEngine();
+            var steps = new Steps(engine);
+            engine.Init();
+            engine.PassRequest(Dll(Upgraders().Single(u => u.module == "备用")));
             Assert.Equal(-2, steps.Until(d => d.step < 0).Last().step);
         }
 
         [Fact] // job 16
         public void UpgradeEncryptsLoadsAndStartsPerModule()
         {
-            var pst = Connected(out var steps, out _, out _);
-            pst.PassRequest(Pack(Files("2").GetUpgraderFileLstForVersionCtrl("V1.1;")));
+            var engine = Connected(out var steps, out _, out _);
+            engine.PassRequest(Pack(Files("2").GetUpgraderFileLstForVersionCtrl("V1.1;")));
             var seen = steps.Until(d => d.modulef == "all" || d.step < 0);
             Assert.Equal(new[] { "主控板", "电源板" }, seen.Where(d => d.step == 106).Select(d => d.module));
             Assert.Equal(3, seen.Count(d => d.step == 108));
             Assert.Equal(new[] { "主控板_1.1.bin", "电源板_1.1.bin", "all" }, seen.Where(d => d.step == 105).Select(d => d.modulef));
-            Assert.Equal(new[] { "upgradeSuccess", "upgradeSuccess" }, pst.request.@params.value.Select(v => v.state));
+            Assert.Equal(new[] { "upgradeSuccess", "upgradeSuccess" }, engine.request.@params.value.Select(v => v.state));
 
-            pst.PassRequest(Pack(Files("2").GetUpgraderFileLstForVersionCtrl("V1.2;")));
+            engine.PassRequest(Pack(Files("2").GetUpgraderFileLstForVersionCtrl("V1.2;")));
             var missing = steps.Until(d => d.step == -6);
             Assert.Equal("通讯板", missing.Last().module);
 
             Assert.Equal(-8, steps.Until(d => d.step == -8 && d.desc != null && d.desc.Contains("404")).Last().step);
-            pst.PassRequest(Pack(new UpgraderFile[0]));
+            engine.PassRequest(Pack(new UpgraderFile[0]));
             Assert.Equal(Tool.Ota.Properties.Resources.String18, steps.Until(d => d.step < 0).Single().desc);
         }
 

@@ -72,37 +72,37 @@ namespace Galvitor.Tests
         {
             App.Is0ffline = true;
             App.offlinePackpath = LayOutPackage();
-            var pst = new Particularsit();
-            var steps = new EngineTests.Steps(pst);
+            var engine = new UpgradeEngine();
+            var steps = new EngineTests.Steps(engine);
             string clientId = null;
-            pst.EngineeringAssociation += id => clientId = id;
-            pst.Init();
+            engine.ClientIdReceived += id => clientId = id;
+            engine.Init();
             // what UclDevice and UclUpgrade1 read from the package
             List<Upgrader> upgraderList = DynamicJson.Parse(File.ReadAllText(TmpPath.CombinePath(App.offlinePackpath, "Upgrader.txt")));
-            pst.PassRequest(EngineTests.Dll(upgraderList[0]));
+            engine.PassRequest(EngineTests.Dll(upgraderList[0]));
             Assert.Equal(104, steps.Until(d => d.step == 104 || d.step < 0).Last().step);
             Assert.Equal(File.ReadAllText(Path.Combine(App.offlinePackpath, "id.txt")), clientId);
-            Assert.True(File.Exists(Path.Combine(pst.tmpPath, "encrypt.di")));
+            Assert.True(File.Exists(Path.Combine(engine.tmpPath, "encrypt.di")));
 
             List<UpgraderFile> fileList = DynamicJson.Parse(File.ReadAllText(TmpPath.CombinePath(App.offlinePackpath, "UpgraderFile.txt")));
             // a second upgrade in the same connection copies the same files again
             for (int i = 0; i < 2; i++)
             {
-                pst.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
+                engine.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
                 var seen = steps.Until(d => d.modulef == "all" || d.step < 0);
                 Assert.Equal(new[] { "主控板_1.1.bin", "电源板_1.1.bin", "all" }, seen.Where(d => d.step == 105).Select(d => d.modulef));
             }
 
             // a corrupt archive in the package fails its module only
             File.WriteAllText(Path.Combine(App.offlinePackpath, "UpgraderFile", "power_1.1.zip"), "not a zip");
-            pst.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
+            engine.PassRequest(EngineTests.Pack(fileList.FindAll(p => p.parentModule == upgraderList[0].module)));
             var corrupt = steps.Until(d => d.modulef == "all");
             Assert.Equal(new[] { "电源板" }, corrupt.Where(d => d.step == -6).Select(d => d.module));
             Assert.Equal(new[] { "主控板_1.1.bin", "all" }, corrupt.Where(d => d.step == 105).Select(d => d.modulef));
 
             // a package without its upgrader fails the download
             File.Delete(Path.Combine(App.offlinePackpath, "Upgrader", "StandInUpgrader.zip"));
-            pst.PassRequest(EngineTests.Dll(upgraderList[0]));
+            engine.PassRequest(EngineTests.Dll(upgraderList[0]));
             Assert.Equal(-2, steps.Until(d => d.step < 0).Last().step);
         }
 

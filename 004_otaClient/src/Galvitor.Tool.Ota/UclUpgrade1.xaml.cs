@@ -37,11 +37,11 @@ namespace Galvitor.Tool.Ota
 
             this.rmc = App.RequestManagerClient;
             Initialize();
-            pst.PublishResponse += new Action<DeviceUpgraderResponse>(this.Helper_publishMessage);
-            pst.EngineeringAssociation += new Action<string>(Helper_EngineeringAssociation);
+            upgradeEngine.PublishResponse += new Action<DeviceUpgraderResponse>(this.Helper_publishMessage);
+            upgradeEngine.ClientIdReceived += new Action<string>(Helper_ClientIdReceived);
         }
         string sfdasfdsa = "";
-        private void Helper_EngineeringAssociation(string obj)
+        private void Helper_ClientIdReceived(string obj)
         {
             sfdasfdsa = obj;
             setInfo(0, "PID：" + obj);
@@ -71,7 +71,7 @@ namespace Galvitor.Tool.Ota
             tbport.Text = "";
 
 
-            pst.Init();
+            upgradeEngine.Init();
             App.isBusy = false;
 
             if (App.Is0ffline)
@@ -87,7 +87,7 @@ namespace Galvitor.Tool.Ota
         }
         public void disconn()
         {
-            this.pst.Init();
+            this.upgradeEngine.Init();
         }
 
         public void Init()
@@ -355,7 +355,7 @@ namespace Galvitor.Tool.Ota
 
                 c.Add(otaServer.PDeviceOptions.DeviceName);
 
-                c.Add(pst.clientid);
+                c.Add(upgradeEngine.clientid);
                 c.Add(module);
 
                 UClUpgradeFile t = this.listUpgradeFile.Find(p => p.Upgrader.module == module.Split('_')[0]);
@@ -449,7 +449,7 @@ namespace Galvitor.Tool.Ota
                     request.@params.value = new DeviceUpgraderRequest.Value[] { new DeviceUpgraderRequest.Value { file = ((Upgrader)cbbModule.SelectedValue).upgradeFile, module = ((Upgrader)cbbModule.SelectedValue).module, version = ((Upgrader)cbbModule.SelectedValue).version } };
                 }
                 request.@params.args = tbip.Text + ":" + tbport.Text + ":" + (App.Is0ffline ? "false" : "true");
-                this.pst.PassRequest(request);
+                this.upgradeEngine.PassRequest(request);
             }
             finally
             {
@@ -713,7 +713,7 @@ namespace Galvitor.Tool.Ota
                 this.btnSel.IsEnabled = false;
 
                 Cursor = Cursors.Wait;
-                await Task.Run(() => this.pst.PassRequest(new DeviceUpgraderRequest { @params = new DeviceUpgraderRequest.Params { identifier = "pack", value = value.ToArray() } }));
+                await Task.Run(() => this.upgradeEngine.PassRequest(new DeviceUpgraderRequest { @params = new DeviceUpgraderRequest.Params { identifier = "pack", value = value.ToArray() } }));
             }
             catch (Exception ex)
             {
@@ -766,6 +766,6 @@ namespace Galvitor.Tool.Ota
         }
 
 
-        Particularsit pst = new Particularsit();
+        UpgradeEngine upgradeEngine = new UpgradeEngine();
     }
 }

@@ -24,7 +24,7 @@ namespace Galvitor.Tool.Ota
     /// <summary>
     /// 升级控制
     /// </summary>
-    public class Particularsit
+    public class UpgradeEngine
     {
         /// <summary>
         /// 主体
@@ -38,7 +38,7 @@ namespace Galvitor.Tool.Ota
             init();
         }
 
-        public event Action<string> EngineeringAssociation;
+        public event Action<string> ClientIdReceived;
 
         /// <summary>
         /// 加载升级动态库
@@ -221,7 +221,7 @@ namespace Galvitor.Tool.Ota
                 {
                     Directory.Delete(path, true);
                 }
-                p = 0;
+                progress = 0;
             }
             catch (Exception ex)
             {
@@ -262,7 +262,7 @@ namespace Galvitor.Tool.Ota
         private void Upgrade_GetClientIdEvent(string obj)
         {
             clientid = string.IsNullOrEmpty(obj) ? clientid : obj;
-            EngineeringAssociation.Invoke(clientid);
+            ClientIdReceived.Invoke(clientid);
 
         }
 
@@ -633,7 +633,7 @@ namespace Galvitor.Tool.Ota
         /// <summary>
         /// 平台进度
         /// </summary>
-       public int p { get; set; } = 0;
+       public int progress { get; set; } = 0;
     }
 
     /// <summary>
