@@ -145,9 +145,8 @@ namespace Galvitor.Tool.Ota {
         private void MenuItem_Click(object sender, RoutedEventArgs e) {
             if (lbF1.SelectedValue == null)
                 return;
-            Window4 ss = new Window4();
-            var b = ss.ShowDialog().Value;
-            if (!b)
+            Window4 confirm = new Window4();
+            if (!confirm.ShowDialog().Value)
                 return;
             client.checkUpfile(vctr.Device.ProductKey, vctr.Device.DeviceName, lbF1.SelectedValue.ToString()+";",(sender as MenuItem).Tag.ToString()=="0"?"生产已审核(" + App.User + ")": "生产未审核");
             tt1.Text = getState(client.Getsanma1(vctr.Device.ProductKey, vctr.Device.DeviceName, lbF1.SelectedValue.ToString() + ";"));

@@ -364,7 +364,7 @@ namespace Galvitor.Tool.Ota
                     c.Add("当前版本:" + t.deviceVersion);
                     c.Add("升级包版本:" + t.Upgrader.version);
                     c.Add("升级结果:" + log);
-                    c.Add("<V>:" + sssssssss);
+                    c.Add("<V>:" + selectedVersion);
 
                 }
 
@@ -372,7 +372,7 @@ namespace Galvitor.Tool.Ota
                 Operation.StaticOperationLog(c);
             }));
         }
-        string sssssssss;
+        string selectedVersion;
         /// <summary>
         /// 在UI提示信息
         /// </summary>
@@ -411,7 +411,7 @@ namespace Galvitor.Tool.Ota
 
         private void Frm_GetAction(string obj)
         {
-            sssssssss = obj;
+            selectedVersion = obj;
         }
 
         /// <summary>
@@ -428,13 +428,13 @@ namespace Galvitor.Tool.Ota
                 this.Cursor = Cursors.Wait;
                 if (!"上位机软件#Host computer software".Split('#').Contains(cbbModule.Text))
                 {
-                    string ssss = getBootUpgradeparams(otaServer.PDeviceOptions);
-                    if (ssss != "0 0 0 0 0")
+                    string bootParams = getBootUpgradeparams(otaServer.PDeviceOptions);
+                    if (bootParams != "0 0 0 0 0")
                     {
-                        StartAsync(ssss);
+                        StartBootUpgradeTool(bootParams);
                     }
                     else
-                        StartAsync1(otaServer.PDeviceOptions);
+                        StartUpgradeTool(otaServer.PDeviceOptions);
                 }
                 await Task.Delay(5000);
                 DeviceUpgraderRequest request = new DeviceUpgraderRequest();
@@ -457,7 +457,7 @@ namespace Galvitor.Tool.Ota
             }
 
         }
-        public void StartAsync(string key)
+        public void StartBootUpgradeTool(string bootParams)
         {
 
             var cpname = "";
@@ -480,7 +480,7 @@ namespace Galvitor.Tool.Ota
                 if (cpname == p.ProcessName)//根据进程名称判断
                     return;
             Process proc = new Process();
-            ProcessStartInfo startinfo = new ProcessStartInfo(AppPath.CombinePath("program", "UrineUpgradeRemote", cpname + ".exe"), key);
+            ProcessStartInfo startinfo = new ProcessStartInfo(AppPath.CombinePath("program", "UrineUpgradeRemote", cpname + ".exe"), bootParams);
             startinfo.CreateNoWindow = true;   //重定向时必须  
             startinfo.UseShellExecute = false;   //重定向时必须  
             startinfo.RedirectStandardOutput = true;
@@ -542,7 +542,7 @@ namespace Galvitor.Tool.Ota
                     return "0 0 0 0 0";
             }
         }
-        private void StartAsync1(IDeviceOptions device)
+        private void StartUpgradeTool(IDeviceOptions device)
         {
             string fname = "";
             string cpname = "";
@@ -668,7 +668,6 @@ namespace Galvitor.Tool.Ota
             if (MessageBox.Show(Properties.Resources.String68 + "\r\n" + Properties.Resources.String69 + "\r\n" + Properties.Resources.String70 + "\r\n" + "\r\n" + Properties.Resources.String71, Properties.Resources.String72, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel) return;
             try
             {
-                string ssssssssssssss = cbbModule.SelectedValue.ToString();
                 if (!"上位机软件#Host computer software".Split('#').Contains(cbbModule.Text))
                 {
                     if (App.Is0ffline)

@@ -254,9 +254,8 @@ namespace Galvitor.Tool.Ota
 
         private void Upgrade_GetVersionEvent(Dictionary<string, string> obj)
         {
-            var version = obj;
 
-            PublishToIot("", 107, "", version);
+            PublishToIot("", 107, "", obj);
         }
 
         private void Upgrade_GetClientIdEvent(string obj)
@@ -352,13 +351,13 @@ namespace Galvitor.Tool.Ota
                         var fname = Path.GetFileName(p.file.fileName);
                         SessionManagerClient sessionManagerClient = new SessionManagerClient();
                         DefaultProfile profile = new DefaultProfile();
-                        var ddddd = sessionManagerClient.Getsanma11(p.file.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
+                        var url = sessionManagerClient.Getsanma11(p.file.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
                         sessionManagerClient.Close();
-                        var ss = profile.GetEndpoint(profile.DefaultEndpoint).ServerUri == "203.0.113.10" ? ddddd.Replace("172.17.2.17", profile.GetEndpoint(profile.DefaultEndpoint).ServerUri) : ddddd;
+                        var downloadUrl = profile.GetEndpoint(profile.DefaultEndpoint).ServerUri == "203.0.113.10" ? url.Replace("172.17.2.17", profile.GetEndpoint(profile.DefaultEndpoint).ServerUri) : url;
                         string file1 = TmpPath.CombinePath(tmpPath, fname);
                         using (var client = new WebClient())
                         {
-                            client.DownloadFile(ss,file1);
+                            client.DownloadFile(downloadUrl,file1);
                         }
                         ff = new WebDownLoadFile(file1);
                     }

@@ -29,7 +29,6 @@ namespace Galvitor.Tool.Ota
             set
             {
                 this.otaServer = value;
-                var t = new { id = Generate.NumID(), action = "system.qry.upgradeServer", parameter = new { Methods_Name = "default", TableName = "ota_upgraderFiles", Action = "default" } };
             }
         }
 
@@ -40,7 +39,7 @@ namespace Galvitor.Tool.Ota
         /// <summary>
         /// 升级文件列表
         /// </summary>
-        private List<UpgraderFile> listUpgraderFile1 = new List<UpgraderFile>();
+        private List<UpgraderFile> listUpgraderFile = new List<UpgraderFile>();
 
         private RequestManagerClient client = App.RequestManagerClient;
 
@@ -52,7 +51,7 @@ namespace Galvitor.Tool.Ota
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             this.listUpgrader = list;
             this.cbbModule.ItemsSource = this.listUpgrader;
-            this.dgfiles.ItemsSource = this.listUpgraderFile1;
+            this.dgfiles.ItemsSource = this.listUpgraderFile;
 
             TSingBaseEntity<MakeOfflineFile>.Instance.ErrorMsgEvent = errorMsg;
             TSingBaseEntity<MakeOfflineFile>.Instance.operateEvent = operate;
@@ -67,8 +66,8 @@ namespace Galvitor.Tool.Ota
             upd.ToList().ForEach(p =>
             {
                 //模块不存在的情况下
-                if (listUpgraderFile1.Find(p1 => p1.module == p.module) == null)
-                    listUpgraderFile1.Add(p);
+                if (listUpgraderFile.Find(p1 => p1.module == p.module) == null)
+                    listUpgraderFile.Add(p);
             });
             dgfiles.Items.Refresh();
         }
@@ -124,7 +123,7 @@ namespace Galvitor.Tool.Ota
             frm.GetAction += Frm_GetAction;
             frm.Module = ((Upgrader)cbbModule.SelectedValue).module;
             List<Galvitor.Acs.Core.Model.UpgraderFile> list = new List<Galvitor.Acs.Core.Model.UpgraderFile>();
-            listUpgraderFile1.ForEach(p => list.Add(p));
+            listUpgraderFile.ForEach(p => list.Add(p));
             frm.SelectUpgradeFile = list;
             frm.ShowDialog();
         }
@@ -144,23 +143,23 @@ namespace Galvitor.Tool.Ota
             dev d = new dev();
             switch (s)
             {
-                case "cm180p": d.p = "CM"; d.d = "CM-180Plus"; break;
-                case "cm320": d.p = "CM"; d.d = "CM-320"; break;
-                case "cm640": d.p = "CM"; d.d = "CM-640"; break;
-                case "cs2000": d.p = "CS"; d.d = "CS-2000"; break;
-                case "cs1600": d.p = "CS"; d.d = "CS-16000New"; break;
-                case "la60": d.p = "LA"; d.d = "LA60"; break;
-                case "bf7200": d.p = "BF"; d.d = "BF-7200"; break;
-                case "btl8000": d.p = "BF"; d.d = "BTL-8000"; break;
-                case "gds120": d.p = "Uri"; d.d = "GDS-120"; break;
-                case "hc300": d.p = "Uri"; d.d = "HC-300"; break;
-                case "nue1000":d.p = "Mol"; d.d = "NUE-1000"; break;
-                case "bca3000": d.p = "BCA"; d.d = "BCA-3000"; break;
-                case "bsp800": d.p = "BCA"; d.d = "BSP-800"; break;
-                case "csm8000": d.p = "CSM"; d.d = "CSM-8000"; break;
+                case "cm180p": d.productType = "CM"; d.machineType = "CM-180Plus"; break;
+                case "cm320": d.productType = "CM"; d.machineType = "CM-320"; break;
+                case "cm640": d.productType = "CM"; d.machineType = "CM-640"; break;
+                case "cs2000": d.productType = "CS"; d.machineType = "CS-2000"; break;
+                case "cs1600": d.productType = "CS"; d.machineType = "CS-16000New"; break;
+                case "la60": d.productType = "LA"; d.machineType = "LA60"; break;
+                case "bf7200": d.productType = "BF"; d.machineType = "BF-7200"; break;
+                case "btl8000": d.productType = "BF"; d.machineType = "BTL-8000"; break;
+                case "gds120": d.productType = "Uri"; d.machineType = "GDS-120"; break;
+                case "hc300": d.productType = "Uri"; d.machineType = "HC-300"; break;
+                case "nue1000":d.productType = "Mol"; d.machineType = "NUE-1000"; break;
+                case "bca3000": d.productType = "BCA"; d.machineType = "BCA-3000"; break;
+                case "bsp800": d.productType = "BCA"; d.machineType = "BSP-800"; break;
+                case "csm8000": d.productType = "CSM"; d.machineType = "CSM-8000"; break;
                 default:
-                    d.p = otaServer.PDeviceOptions.ProductKey.ToUpper();
-                    d.d = this.otaServer.PDeviceOptions.DeviceName.ToUpper();
+                    d.productType = otaServer.PDeviceOptions.ProductKey.ToUpper();
+                    d.machineType = this.otaServer.PDeviceOptions.DeviceName.ToUpper();
                     break;
             }
             return d;
@@ -168,9 +167,9 @@ namespace Galvitor.Tool.Ota
 
         private class dev
         {
-            public string p { get; set; }
+            public string productType { get; set; }
 
-            public string d { get; set; }
+            public string machineType { get; set; }
         }
 
         /// <summary>
@@ -249,11 +248,11 @@ namespace Galvitor.Tool.Ota
 
             File.AppendAllText(readme, "=========================================================================================\r\n");
             File.AppendAllText(readme, "Client Id:\r\n");
-            File.AppendAllText(readme, sss + "\r\n");
+            File.AppendAllText(readme, clientIds + "\r\n");
 
             File.AppendAllText(readme, "=========================================================================================\r\n");
             File.AppendAllText(readme, "Units:\r\n");
-            listUpgraderFile1.ForEach(u => File.AppendAllText(readme, u.moduleEN + " " + u.version + "\r\n"));
+            listUpgraderFile.ForEach(u => File.AppendAllText(readme, u.moduleEN + " " + u.version + "\r\n"));
 
             File.AppendAllText(readme, "=========================================================================================\r\n");
 
@@ -271,7 +270,7 @@ namespace Galvitor.Tool.Ota
         /// <summary>
         /// 客户ID
         /// </summary>
-        private string sss = "";
+        private string clientIds = "";
 
         /// <summary>
         /// 下载并生成升级包
@@ -287,53 +286,52 @@ namespace Galvitor.Tool.Ota
                 sp1.Visibility = Visibility.Visible;
                 string zip = Galvitor.AppPath.CombinePath(fbd.SelectedPath, "pack.pd");
                 this.Cursor = System.Windows.Input.Cursors.Wait;
-                sss = t1.IsSelected ? dddd.Text : dddd2.Text;
+                clientIds = t1.IsSelected ? dddd.Text : dddd2.Text;
                 string packpath = Galvitor.AppPath.CombinePath(fbd.SelectedPath, "pack");
 
-                string ConstrName = Galvitor.AppPath.CombinePath(packpath, "Upgrader");
-                string ConstrName2 = Galvitor.AppPath.CombinePath(packpath, "UpgraderFile");
+                string upgraderPath = Galvitor.AppPath.CombinePath(packpath, "Upgrader");
+                string upgraderFilePath = Galvitor.AppPath.CombinePath(packpath, "UpgraderFile");
                 try
                 {
                     await Task.Run(() =>
                     {
                         Directory.CreateDirectory(packpath);
-                        Directory.CreateDirectory(ConstrName);
-                        Directory.CreateDirectory(ConstrName2);
-                        string upgradeFiles = Galvitor.Utils.DynamicJson.Serialize(listUpgraderFile1);
+                        Directory.CreateDirectory(upgraderPath);
+                        Directory.CreateDirectory(upgraderFilePath);
+                        string upgradeFiles = Galvitor.Utils.DynamicJson.Serialize(listUpgraderFile);
                         File.WriteAllText(Galvitor.AppPath.CombinePath(packpath, "UpgraderFile.txt"), upgradeFiles);
-                        File.WriteAllText(Galvitor.AppPath.CombinePath(packpath,"id.txt"),sss);
+                        File.WriteAllText(Galvitor.AppPath.CombinePath(packpath,"id.txt"),clientIds);
                         int i = 0;
-                        listUpgraderFile1.ForEach(p =>
+                        listUpgraderFile.ForEach(p =>
                         {
                             string filename = System.IO.Path.GetFileName(p.upgradeFile.fileName);
                             var upgradeServer = new ServiceReference2.SessionManagerClient();
 
                             var profile = new Galvitor.Acs.Core.Profile.DefaultProfile();
-                            var uu=upgradeServer.Getsanma11(p.upgradeFile.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
+                            string url = upgradeServer.Getsanma11(p.upgradeFile.fileName, profile.GetEndpoint(profile.DefaultEndpoint).ServerUri);
                             upgradeServer.Close();
-                            string url = uu;
                             using (WebClient wc = new WebClient())
                             {
-                                var downpath = TmpPath.CombinePath(ConstrName2,filename);
+                                var downpath = TmpPath.CombinePath(upgraderFilePath,filename);
                                 wc.DownloadFile(url, downpath);
                             }
                             writeInfo("Download=>" + p.fileName);
                         });
                         var upgraders = new List<Upgrader>(listUpgrader);
-                        var aa = upgraders.Select(p => p.module).ToList().Except(listUpgraderFile1.Select(u => u.parentModule).ToList()).ToList();
-                        aa.ForEach(p => upgraders.Remove(upgraders.Find(u => u.module == p)));
+                        var modulesWithoutFiles = upgraders.Select(p => p.module).ToList().Except(listUpgraderFile.Select(u => u.parentModule).ToList()).ToList();
+                        modulesWithoutFiles.ForEach(p => upgraders.Remove(upgraders.Find(u => u.module == p)));
                         string upgrader = Galvitor.Utils.DynamicJson.Serialize(upgraders);
                         File.WriteAllText(Galvitor.AppPath.CombinePath(packpath, "Upgrader.txt"), upgrader);
                         for (i = 0; i < upgraders.Count; i++)
                         {
-                            if (upgraders[i].upgradeFile.Download(ConstrName) == null)
+                            if (upgraders[i].upgradeFile.Download(upgraderPath) == null)
                             {
                                 writeInfo(Properties.Resources.String86 + "DLL download errors! ");
                                 return;
                             }
                         }
                         dev d = this.GetDev(this.otaServer.PDeviceOptions.DeviceName);
-                        TSingBaseEntity<MakeOfflineFile>.Instance.IntialConfig(d.p, d.d, sss, Galvitor.AppPath.CombinePath(packpath, "encrypt.di"));
+                        TSingBaseEntity<MakeOfflineFile>.Instance.IntialConfig(d.productType, d.machineType, clientIds, Galvitor.AppPath.CombinePath(packpath, "encrypt.di"));
                         System.IO.Compression.ZipFile.CreateFromDirectory(packpath, zip);
                         FileCrypto.EncryptFile(zip);
                         this.packing(fbd.SelectedPath);
@@ -362,7 +360,7 @@ namespace Galvitor.Tool.Ota
         {
             if (dgfiles.Items.Count == 0)
                 return;
-            listUpgraderFile1.Remove((UpgraderFile)dgfiles.SelectedItem);
+            listUpgraderFile.Remove((UpgraderFile)dgfiles.SelectedItem);
             dgfiles.Items.Refresh();
         }
 

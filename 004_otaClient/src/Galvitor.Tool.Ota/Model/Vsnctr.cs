@@ -91,10 +91,10 @@ namespace Galvitor.Tool.Ota
         /// <returns></returns>
         public List<string> GetVersionLst()
         {
-            var zx = "(" + App.Permission.rname + ")";
+            var role = "(" + App.Permission.rname + ")";
             #region //Judge the rname rate
             var rate = 3;//3 for All test 
-            if ("(2),(3),(4),(5),(7),(11),(12),(13)".IndexOf(zx) >= 0)
+            if ("(2),(3),(4),(5),(7),(11),(12),(13)".IndexOf(role) >= 0)
             {
                 rate = 0;//0 for all formal
             }
@@ -184,20 +184,20 @@ namespace Galvitor.Tool.Ota
             return versionLst;
         }
 
-        public List<string> GetVersionLstQuantitative(string method,bool islala)
+        public List<string> GetVersionLstQuantitative(string versionCtrl, bool isAll)
         {
             var versionLst = new List<string>();
             try
             {
-                if (islala)
+                if (isAll)
                 {
-                    versionLst = string.Join("", upgraderFileLst.FindAll(pp => pp.state >=1 && pp.versionCtrl == method+";").Select(p => p.versionCtrl).ToList().Distinct().ToList()).Split(';').ToList().Distinct().ToList();
+                    versionLst = string.Join("", upgraderFileLst.FindAll(pp => pp.state >=1 && pp.versionCtrl == versionCtrl+";").Select(p => p.versionCtrl).ToList().Distinct().ToList()).Split(';').ToList().Distinct().ToList();
                     versionLst = versionLst.FindAll(p => p != "");
                 }
                 else
                 {
                     var serverClient = new SessionManagerClient();
-                    var sanma = serverClient.Getsanma(device.ProductKey, device.DeviceName, method);
+                    var sanma = serverClient.Getsanma(device.ProductKey, device.DeviceName, versionCtrl);
                     serverClient.Close();
                     var accessUpgraderFileLst = upgraderFileLst.FindAll(pp => sanma.Contains(pp.versionCtrl));
                     versionLst = string.Join("", accessUpgraderFileLst.Select(p => p.versionCtrl).ToList().Distinct().ToList()).Split(';').ToList().Distinct().ToList();
