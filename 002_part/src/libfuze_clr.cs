@@ -5,43 +5,43 @@ namespace libfuze_clr
 {
     public class libfuze
     {
-        [DllImport(RoleLibName, EntryPoint = "#11", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#11", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_Create(bool bEncrypt);
 
-        [DllImport(RoleLibName, EntryPoint = "#10", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#10", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_IsCreated(bool bEncrypt);
 
-        [DllImport(RoleLibName, EntryPoint = "#9", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#9", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_Destory(bool bEncrypt);
 
-        [DllImport(RoleLibName, EntryPoint = "#8", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#8", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr fz_GetConnectionParameter(bool bEncrypt);
 
-        [DllImport(RoleLibName, EntryPoint = "#7", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#7", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_Connect(bool bEncrypt, IntPtr lpszParameter);
 
-        [DllImport(RoleLibName, EntryPoint = "#6", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#6", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_IsConnected(bool bEncrypt);
 
-        [DllImport(RoleLibName, EntryPoint = "#5", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#5", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_EncryptFile(IntPtr lpszFileName);
 
-        [DllImport(RoleLibName, EntryPoint = "#4", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#4", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_EncryptStreamToFile(Byte[] lpBuffer, UInt32 uBufferLength, IntPtr lpszTargetFileName);
 
-        [DllImport(RoleLibName, EntryPoint = "#3", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#3", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_DecryptFile(IntPtr lpszFileName);
 
-        [DllImport(RoleLibName, EntryPoint = "#2", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#2", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool fz_DecryptFileToStream(IntPtr lpszSourceFileName, Byte[] lpBuffer, UInt32 uBufferMaxLength, ref UInt32 uRealLength);
 
-        [DllImport(RoleLibName, EntryPoint = "#1", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#1", CallingConvention = CallingConvention.Cdecl)]
         public static extern void fz_Clear(bool bEncrypt);
 
-        [DllImport(RoleLibName, EntryPoint = "#12", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(LibraryName, EntryPoint = "#12", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr fz_GetVersion();
 
-        private const string RoleLibName = "libfuze.dll";
+        private const string LibraryName = "libfuze.dll";
     }
 
     public class libfuzeEnc

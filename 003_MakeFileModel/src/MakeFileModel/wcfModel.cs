@@ -46,10 +46,10 @@ namespace MakeFileModel
                 //自动生成加密所用的密钥
                 tdes.GenerateKey();
                 tdes.GenerateIV();
-                byte[] plainText = EncryAndDecrypt.Instance.EncryptText(psmsg, tdes.Key, tdes.IV);
+                byte[] encryptedMessage = EncryAndDecrypt.Instance.EncryptText(psmsg, tdes.Key, tdes.IV);
                 _base remotemethod = new _base();
                 remotemethod.method = "test.RoleCheck";
-                remotemethod.@params = new { message = plainText, key = tdes.Key, iv = tdes.IV };
+                remotemethod.@params = new { message = encryptedMessage, key = tdes.Key, iv = tdes.IV };
                 string jstr = remotemethod.ToString();
                 ////认证过程
                 dynamic t = DynamicJson.Parse(client.Request(jstr));
@@ -85,12 +85,12 @@ namespace MakeFileModel
                 //自动生成加密所用的密钥
                 tdes.GenerateKey();
                 tdes.GenerateIV();
-                byte[] KeyAndIv = EncryAndDecrypt.Instance.EncryptText(machineid, tdes.Key, tdes.IV);
-                byte[] plainText = EncryAndDecrypt.Instance.EncryptText(mcuid, tdes.Key, tdes.IV);
+                byte[] encryptedMachineid = EncryAndDecrypt.Instance.EncryptText(machineid, tdes.Key, tdes.IV);
+                byte[] encryptedMcuid = EncryAndDecrypt.Instance.EncryptText(mcuid, tdes.Key, tdes.IV);
 
                 _base remotemethod = new _base();
                 remotemethod.method = "test.McuIDCheck";
-                remotemethod.@params = new { mcuid = plainText, machineid = KeyAndIv, ifbind, key = tdes.Key, iv = tdes.IV };
+                remotemethod.@params = new { mcuid = encryptedMcuid, machineid = encryptedMachineid, ifbind, key = tdes.Key, iv = tdes.IV };
                 string jstr = remotemethod.ToString();
                 ////认证过程
                 dynamic t = DynamicJson.Parse(client.Request(jstr));

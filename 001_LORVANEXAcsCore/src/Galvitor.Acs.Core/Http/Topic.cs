@@ -65,20 +65,20 @@ namespace Galvitor.Acs.Core.Http
 
         public static Topic Parse(string topic)
         {
-            var feed = new Topic();
-            var i0 = topic.IndexOf("_reply");
-            feed.Reply = i0 > 0;
-            string _topic = feed.Reply ? topic.Remove(i0) : topic;
+            var result = new Topic();
+            var replyIndex = topic.IndexOf("_reply");
+            result.Reply = replyIndex > 0;
+            string _topic = result.Reply ? topic.Remove(replyIndex) : topic;
             List<string> splits = new List<string>(_topic.Split(new char[] { '/' }));
             splits.Remove("");
             string[] _splits = new string[8];
             for (var i = 0; i < _splits.Length; ++i) _splits[i] = splits.Count > i ? splits[i] : null;
-            feed.TopicType = _splits[0] == "sys" ? TopicType.sys : _splits[0] == "ext" ? TopicType.ext : _splits[0] == "ota" ? TopicType.ota : TopicType.sys;
-            feed.ProductKey = _splits[1];
-            feed.DeviceName = _splits[2];
-            feed.ClientId = _splits[3];
-            feed.Thing = _splits[4] == "device" ? ThingType.device : _splits[4] == "session" ? ThingType.session : ThingType.thing;
-            feed.RequestType = _splits[5] == "disable" ? RequestType.Disable :
+            result.TopicType = _splits[0] == "sys" ? TopicType.sys : _splits[0] == "ext" ? TopicType.ext : _splits[0] == "ota" ? TopicType.ota : TopicType.sys;
+            result.ProductKey = _splits[1];
+            result.DeviceName = _splits[2];
+            result.ClientId = _splits[3];
+            result.Thing = _splits[4] == "device" ? ThingType.device : _splits[4] == "session" ? ThingType.session : ThingType.thing;
+            result.RequestType = _splits[5] == "disable" ? RequestType.Disable :
                 _splits[5] == "enable" ? RequestType.Enable :
                 _splits[5] == "event" ? RequestType.Event :
                 _splits[5] == "service" ? RequestType.Service :
@@ -86,10 +86,10 @@ namespace Galvitor.Acs.Core.Http
                 _splits[5] == "combine" ? RequestType.Combine :
                 _splits[5] == "message" ? RequestType.Message :
                 default(RequestType);
-            feed.Identifier = _splits[4] == "device" ? _splits[5] : _splits[6];
-            feed.MethodType = _splits[7] == "set" ? MethodType.SET : _splits[7] == "get" ? MethodType.GET : _splits[7] == "post" ? MethodType.POST : default(MethodType);
+            result.Identifier = _splits[4] == "device" ? _splits[5] : _splits[6];
+            result.MethodType = _splits[7] == "set" ? MethodType.SET : _splits[7] == "get" ? MethodType.GET : _splits[7] == "post" ? MethodType.POST : default(MethodType);
 
-            return feed;
+            return result;
         }
 
 
@@ -100,11 +100,11 @@ namespace Galvitor.Acs.Core.Http
 
         public static string Serialize(Topic topic)
         {
-            var thing = topic.TopicType == TopicType.ext ? "ext" : topic.TopicType == TopicType.ota ? "ota" : "sys";
+            var topicType = topic.TopicType == TopicType.ext ? "ext" : topic.TopicType == TopicType.ota ? "ota" : "sys";
             var reqType = topic.RequestType == RequestType.Disable ? "disable" : topic.RequestType == RequestType.Enable ? "enable" : topic.RequestType == RequestType.Event ? "event/" : topic.RequestType == RequestType.Service ? "service/" : topic.RequestType == RequestType.Sub ? "sub/" : topic.RequestType == RequestType.Message ? "message/" : topic.RequestType == RequestType.Combine ? "combine/" : "";
             var methodName = topic.MethodType == MethodType.SET ? "/set" : topic.MethodType == MethodType.GET ? "/get" : topic.MethodType == MethodType.POST ? "/post" : "";
             var reply = topic.Reply ? "_reply" : "";
-            return $"/{thing}/{topic.ProductKey}/{topic.DeviceName}/{topic.ClientId}/{ (topic.Thing == ThingType.device ? "device" : topic.Thing == ThingType.session ? "session" : "thing") }/{reqType}{topic.Identifier}{methodName}{reply}".Replace("inform_reply", "upgrade");
+            return $"/{topicType}/{topic.ProductKey}/{topic.DeviceName}/{topic.ClientId}/{ (topic.Thing == ThingType.device ? "device" : topic.Thing == ThingType.session ? "session" : "thing") }/{reqType}{topic.Identifier}{methodName}{reply}".Replace("inform_reply", "upgrade");
         }
     }
 }
