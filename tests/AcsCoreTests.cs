@@ -15,7 +15,7 @@ namespace Galvitor.Tests
     {
         static readonly DefaultDeviceOptions device = new DefaultDeviceOptions { ProductKey = "la", DeviceName = "la60", ClientId = "c1" };
 
-        [Fact] // job 1
+        [Fact]
         public void RequestTopicAndReplyTopic()
         {
             var r = new AcsRequest("{\"id\":\"7\",\"method\":\"thing.event.property.post\"}", device);
@@ -24,7 +24,7 @@ namespace Galvitor.Tests
             Assert.Equal("/ext/la/la60/c1/thing/combine/x", new AcsRequest(new Request { method = "thing.combine.x" }, device).Topic.ToString());
         }
 
-        [Fact] // job 2
+        [Fact]
         public void TopicParseAgainstSerialize()
         {
             var t = Topic.Parse("/sys/la/la60/c1/thing/service/reboot/set_reply");
@@ -40,7 +40,7 @@ namespace Galvitor.Tests
             Assert.Equal("/ota/la/la60/c1/device/upgrade", Topic.Parse("/ota/la/la60/c1/device/inform_reply").ToString());
         }
 
-        [Fact] // job 3
+        [Fact]
         public async Task ResponseArrivesOnReplyTopic()
         {
             var port = Local.FreePort();
@@ -62,7 +62,7 @@ namespace Galvitor.Tests
             }
         }
 
-        [Fact] // job 4
+        [Fact]
         public void TypedRequestAndResponseModels()
         {
             var topic = Topic.Parse("/sys/la/la60/c1/thing/event/property/post");

@@ -14,7 +14,7 @@ using Xunit;
 namespace Galvitor.Tests
 {
     /// <summary>
-    /// jobs 14-16 online: the upgrade engine, Vsnctr and Operation against stubs/OtaServer and stubs/Upgrader
+    /// online: the upgrade engine, Vsnctr and Operation against stubs/OtaServer and stubs/Upgrader
     /// </summary>
     [Collection("server")]
     public class EngineTests
@@ -98,7 +98,7 @@ namespace Galvitor.Tests
             return engine;
         }
 
-        [Fact] // job 14
+        [Fact]
         public void ConnectLoadsTheUpgraderAndConnectsTheDevice()
         {
             Connected(out _, out var seen, out var clientId);
@@ -113,7 +113,7 @@ namespace Galvitor.Tests
             Assert.Equal(-2, steps.Until(d => d.step < 0).Last().step);
         }
 
-        [Fact] // job 16
+        [Fact]
         public void UpgradeEncryptsLoadsAndStartsPerModule()
         {
             var engine = Connected(out var steps, out _, out _);
@@ -133,7 +133,7 @@ namespace Galvitor.Tests
             Assert.Equal(Tool.Ota.Properties.Resources.String18, steps.Until(d => d.step < 0).Single().desc);
         }
 
-        [Fact] // job 16: the operation log
+        [Fact] // the operation log
         public void OperationLogReachesTheServer()
         {
             var c = new Content();
@@ -144,7 +144,7 @@ namespace Galvitor.Tests
             Assert.Contains("operation engineer la|la60|主控板_1.1.bin", server.Records);
         }
 
-        [Fact] // job 15
+        [Fact]
         public void VersionsByRole()
         {
             Assert.Equal(new[] { "V1.2;", "V1.1;", "V1.0;" }, Files("2").GetVersionLst());
@@ -152,7 +152,7 @@ namespace Galvitor.Tests
             Assert.Equal(new[] { "V1.2;", "V1.1;" }, Files("9", "LA60-0001").GetVersionLst());
         }
 
-        [Fact] // job 15
+        [Fact]
         public void CombinedVersionsAndFilesOfAVersion()
         {
             var v = Files("8");

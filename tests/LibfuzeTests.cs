@@ -6,7 +6,7 @@ namespace Galvitor.Tests
 {
     public class LibfuzeTests
     {
-        [Fact] // jobs 5 and 6
+        [Fact]
         public void EncryptedFilesComeBackWithTheSameKey()
         {
             var plain = System.Text.Encoding.UTF8.GetBytes("firmware image 0123456789");

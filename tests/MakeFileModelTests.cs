@@ -21,14 +21,14 @@ namespace Galvitor.Tests
             events.resultMsgEvent = operations.Add;
         }
 
-        [Fact] // job 7
+        [Fact]
         public void OperatorIdentification()
         {
             Assert.True(new wcfModel().SendIndentify("engineer"));
             Assert.False(new wcfModel().SendIndentify("stranger"));
         }
 
-        [Fact] // job 8
+        [Fact]
         public void McuidBoundThenRefusedToAnotherMachine()
         {
             dynamic c = new wcfModel().CheckMcuid("MCU-0100", "LA60-0100", true);
@@ -39,7 +39,7 @@ namespace Galvitor.Tests
             Assert.Equal("BB", refused.result);
         }
 
-        [Fact] // job 9
+        [Fact]
         public void UpgradeHistoryRecorded()
         {
             new wcfModel().UpGradeHistory("LA60-0001", "MCU-0001", "主控板", "main_1.0.3.bin");
@@ -47,7 +47,7 @@ namespace Galvitor.Tests
             Assert.Contains("升级记录成功", operations[0]);
         }
 
-        [Fact] // job 10
+        [Fact]
         public void BoardInfoModifiedThenReadBack()
         {
             dynamic r = new wcfModel().ModifyStm32Info("LA", "LA60", "LA60-0300", "power", "MCU-0300", "电源板", "07", "power_2.0.bin");
@@ -58,7 +58,7 @@ namespace Galvitor.Tests
             Assert.Equal("NO", ((dynamic)new wcfModel().GetStm32Info("LA", "LA60", "unknown")).result);
         }
 
-        [Fact] // job 11
+        [Fact]
         public void SnCodeAndProductTypeSets()
         {
             Assert.Equal("SN-LA60-0001", ((dynamic)new wcfModel().GetSnCodeBymcuid("MCU-0001")).result);

@@ -11,7 +11,7 @@ using Xunit;
 namespace Galvitor.Tests
 {
     /// <summary>
-    /// jobs 17-18: the offline package as Window2 writes it, App's offline start, and the upgrade from it with no server
+    /// the offline package as Window2 writes it, App's offline start, and the upgrade from it with no server
     /// </summary>
     public class OfflineTests : IDisposable
     {
@@ -45,7 +45,7 @@ namespace Galvitor.Tests
             return pack;
         }
 
-        [Fact] // job 17
+        [Fact]
         public void PackageEncryptedThenOpenedByTheOfflineStart()
         {
             var pack = LayOutPackage();
@@ -67,7 +67,7 @@ namespace Galvitor.Tests
             Assert.False(FileCrypto.DecryptFile(zip + "k", zip, "k2"));
         }
 
-        [Fact] // job 18
+        [Fact]
         public void UpgradeFromThePackageWithNoServer()
         {
             App.Is0ffline = true;

@@ -11,7 +11,7 @@ namespace Galvitor.Tests
         const string upgraders = "[{\"id\":\"1\",\"ProductKey\":\"la\",\"DeviceName\":\"la60\",\"module\":\"主控#Main\",\"params\":\"127.0.0.1:9000\",\"size\":10,\"version\":\"1.0\",\"upgradeFile\":\"files/up.zip\",\"protocol\":\"http\"}]";
         const string files = "[{\"id\":\"2\",\"ProductKey\":\"la\",\"DeviceName\":\"la60\",\"fileName\":\"main_1.1.zip\",\"parentModule\":\"主控#Main\",\"module\":\"主控板#Main board\",\"size\":20,\"version\":\"1.1\",\"versionCtrl\":\"V1;\",\"state\":1,\"tag\":2,\"upgradeFile\":\"la/main_1.1.zip\",\"protocol\":\"http\"}]";
 
-        [Theory] // job 13
+        [Theory]
         [InlineData("zh-CN", "主控", "主控板")]
         [InlineData("en-GB", "Main", "Main board")]
         public void UpgradersAndFilesParsedInTheLanguage(string lang, string upgraderModule, string fileModule)
@@ -26,7 +26,7 @@ namespace Galvitor.Tests
             Assert.Equal(new object[] { 1, 2, "20", "la/main_1.1.zip" }, new object[] { f.state, f.tag, f.size, f.upgradeFile.fileName });
         }
 
-        [Fact] // job 4
+        [Fact]
         public void ClientMessageParsesTopicAndRequest()
         {
             var m = ClientMessage.Parse(new AcsClientMessage("/ota/la/la60/c1/device/upgrader",
