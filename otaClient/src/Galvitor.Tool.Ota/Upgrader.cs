@@ -62,15 +62,15 @@ namespace Galvitor.Tool.Ota
 
         public static Upgrader Parse(dynamic o, string lang)
         {
-            string md5 = o.module.Contains("#") ? o.module.Split('#')[0] : o.module;
-            string md6 = o.module.Contains("#") ? o.module.Split('#')[1] : o.module;
+            string moduleCN = o.module.Contains("#") ? o.module.Split('#')[0] : o.module;
+            string moduleEN = o.module.Contains("#") ? o.module.Split('#')[1] : o.module;
             Upgrader u = new Upgrader()
             {
                 id = o.id,
                 ProductKey = o.ProductKey,
                 DeviceName = o.DeviceName,
                 fileName = o.fileName,
-                module = lang == "en-GB" ? md6 : md5,
+                module = lang == "en-GB" ? moduleEN : moduleCN,
                 @params = o.@params,
                 time = o.time,
                 version = o.version,
