@@ -8,7 +8,6 @@ using System.Windows;
 using Galvitor.Acs.Core.Model;
 using Galvitor.Tool.Ota.ServiceReference2;
 using Galvitor.Tool.Ota.ServiceReference5;
-using Galvitor.Utils;
 using MakeFileModel;
 
 namespace Galvitor.Tool.Ota
